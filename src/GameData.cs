@@ -5,7 +5,6 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using OnePF;
-using FiveBPLib;
 
 /// <summary>
 /// Singleton that owns the saved progress, the per-run counters and the ad cooldown. It survives
