@@ -25,13 +25,14 @@ public static class Host
         }
     }
 
-    /// <summary>Starts the backend stand-in, registers the scenes and loads level 0.</summary>
+    /// <summary>Starts the backend stand-in, registers the scenes, loads level 0 and plays its first frame.</summary>
     public static void Start()
     {
         Engine.Reset();
         logShown = soundsShown = 0;
         Scenes.Register(Backend.Start());
         Engine.LoadNow(0);
+        Frames(1);
     }
 
     public static void Frames(int n)
@@ -88,6 +89,7 @@ public static class Host
             var player = g.GetComponent<GamePlayer>();
             if (player) o.WriteLine(g.name + ": " + g.transform.position + " clip " + g.GetComponentInChildren<tk2dSpriteAnimator>().CurrentClipName);
         }
+        if (Camera.main) o.WriteLine("camera: " + Camera.main.transform.position + " viewport " + Camera.main.rect);
         var enemies = objects.Where(g => g.tag == "Emy").Select(g => g.name + " " + g.transform.position).ToList();
         o.WriteLine("enemies: " + (enemies.Count == 0 ? "none" : string.Join(", ", enemies)));
         if (GameYesNoDialog.Instance && GameYesNoDialog.Instance.panel.activeInHierarchy)

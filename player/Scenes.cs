@@ -143,9 +143,9 @@ public static class Scenes
         shield.shieldimg = Obj("ShieldImage", 0, 0.45f, shield.transform);
         shield.shieldsprite = Sprite("ShieldSprite", shield.shieldimg.transform);
         shield.shieldsprite2 = Sprite("ShieldSprite2", shield.shieldimg.transform);
-        player.keadkillObj = Obj("HeadKill", 0, 1f, g.transform);
+        player.keadkillObj = Obj("HeadKill", 0, 1f, g.transform).AddComponent<tk2dSprite>().gameObject;
         player.AnimatorHeadKill = player.keadkillObj.AddComponent<Animator>();
-        player.wingObj = Obj("Wing", 0, 0.5f, g.transform);
+        player.wingObj = Obj("Wing", 0, 0.5f, g.transform).AddComponent<tk2dSprite>().gameObject;
         player.wingAnim = player.wingObj.AddComponent<Animator>();
         player.killline = killline;
         player.JumpAudioClip = Clip("jump");
@@ -168,7 +168,7 @@ public static class Scenes
     static void Game()
     {
         var data = Common(false);
-        var killObj = Obj("KillLine", -9.5f, 0);
+        var killObj = Obj("KillLine", -9.5f, 0).AddComponent<tk2dSprite>().gameObject;
         Box(killObj, 0, 5, 0.2f, 20, true);
         var killline = killObj.AddComponent<GameKillLine>();
         var player = Player("Player", -2, killline);
