@@ -34,12 +34,23 @@ namespace UnityEngine
         public class LocalUser
         {
             public bool authenticated { get; private set; }
+            // Stand-in only: a test may hold the answer back and give it later with Answer.
+            public bool holdAnswer;
+            Action<bool> pending;
 
             public void Authenticate(Action<bool> callback)
             {
-                authenticated = true;
-                if (callback != null)
-                    callback(true);
+                authenticated = false;
+                pending = callback;
+                if (!holdAnswer)
+                    Answer(true);
+            }
+
+            public void Answer(bool success)
+            {
+                authenticated = success;
+                if (pending != null)
+                    pending(success);
             }
         }
 

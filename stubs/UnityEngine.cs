@@ -21,12 +21,13 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
         internal static int hold;
-        static int pendingLoad = -1;
+        internal static int pendingLoad = -1;
         public static bool quit;
 
         public static void AddScene(string name, Action build) { scenes.Add(new KeyValuePair<string, Action>(name, build)); }
         public static IEnumerable<string> SceneNames { get { return scenes.Select(s => s.Key); } }
         public static IEnumerable<GameObject> Objects { get { return objects.Where(o => o.activeInHierarchy).ToList(); } }
+        public static int Running(MonoBehaviour owner) { return coroutines.Count(c => c.owner == owner && !c.done); }
 
         /// <summary>Forgets every scene object, scene and kept object: a fresh player (tests).</summary>
         public static void Reset()
@@ -587,7 +588,7 @@ namespace UnityEngine
         static string persistent;
         public static string loadedLevelName { get; internal set; }
         public static int loadedLevel { get; internal set; }
-        public static bool isLoadingLevel { get { return false; } }
+        public static bool isLoadingLevel { get { return Engine.pendingLoad >= 0; } }
         public static string dataPath { get { return AppContext.BaseDirectory; } }
         public static string persistentDataPath
         {
@@ -595,7 +596,7 @@ namespace UnityEngine
             {
                 if (persistent == null)
                 {
-                    persistent = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "stomp-game");
+                    persistent = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "stomp-game");
                     Directory.CreateDirectory(persistent);
                 }
                 return persistent;
