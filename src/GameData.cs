@@ -414,8 +414,8 @@ public class GameData : MonoBehaviour
             }
 
 
-            file.Close();
             cs.Close();
+            file.Close();
 
             if (success)
             {
