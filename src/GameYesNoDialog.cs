@@ -19,6 +19,7 @@ public class GameYesNoDialog : MonoBehaviour
         public string msg;
         public bool onlyYes;
         public Action<Result> callback;
+        public Result result = Result.WAIT;
     }
 
     public static GameYesNoDialog Instance;
@@ -30,6 +31,10 @@ public class GameYesNoDialog : MonoBehaviour
     Queue<Dialog> dialogs = new Queue<Dialog>();
     Dialog current;
     Result lastResult = Result.WAIT;
+    // Dialogs whose caller polls GetYesNoRet, oldest first; the one added last and the frame it came in.
+    Queue<Dialog> waited = new Queue<Dialog>();
+    Dialog added;
+    int addedFrame = -1;
 
     void Awake()
     {
@@ -62,6 +67,8 @@ public class GameYesNoDialog : MonoBehaviour
         dialog.onlyYes = onlyYes;
         dialog.callback = callback;
         dialogs.Enqueue(dialog);
+        added = dialog;
+        addedFrame = Time.frameCount;
         ShowNext();
     }
 
@@ -93,16 +100,30 @@ public class GameYesNoDialog : MonoBehaviour
         current = null;
         panel.SetActive(false);
         lastResult = result;
+        dialog.result = result;
         if (dialog.callback != null)
             dialog.callback(result);
         ShowNext();
     }
 
     /// <summary>
-    /// The last answer; WAIT while a dialog is open (queued ones open as soon as one closes).
+    /// For a caller that shows a dialog and then polls this every frame: a call in the frame a dialog was added
+    /// makes that dialog a waited one. Each later call answers for the oldest waited dialog: WAIT until it is
+    /// answered, then its answer, once. With none waited: the last answer, WAIT while a dialog is open.
     /// </summary>
     public Result GetYesNoRet()
     {
-        return current != null ? Result.WAIT : lastResult;
+        if (added != null && addedFrame == Time.frameCount)
+        {
+            waited.Enqueue(added);
+            added = null;
+            return Result.WAIT;
+        }
+        if (waited.Count == 0)
+            return current != null ? Result.WAIT : lastResult;
+        Result result = waited.Peek().result;
+        if (result != Result.WAIT)
+            waited.Dequeue();
+        return result;
     }
 }

@@ -69,6 +69,10 @@ public static class FB
     public static string AppId = "100000000000001", UserId = "200000000000001", UserName = "Local Player";
     public static bool IsLoggedIn { get; private set; }
 
+    // The last feed/photo post's fields and image, for tests.
+    public static Dictionary<string, string> lastPost;
+    public static byte[] lastImage;
+
     static readonly Dictionary<string, long> scores = new Dictionary<string, long>();
     static int lastPostId;
 
@@ -92,13 +96,16 @@ public static class FB
         callback?.Invoke(result);
     }
 
-    public static void API(string query, HttpMethod method, FacebookDelegate callback, WWWForm formData) =>
-        API(query, method, callback, (Dictionary<string, string>)null);
+    public static void API(string query, HttpMethod method, FacebookDelegate callback, WWWForm formData)
+    {
+        lastImage = formData.files.Select(f => f.Item2).FirstOrDefault();
+        API(query, method, callback, formData.fields.ToDictionary(f => f.Key, f => f.Value));
+    }
 
     public static void Feed(string toId, string link, string linkName, string linkCaption, string linkDescription,
         string picture, string mediaSource, string actionName, string actionLink, string reference,
         Dictionary<string, string[]> properties, FacebookDelegate callback)
-        => API("me/feed", HttpMethod.POST, callback);
+        => API("me/feed", HttpMethod.POST, callback, new Dictionary<string, string> { ["link"] = link, ["name"] = linkName, ["caption"] = linkCaption });
 
     static FBResult Graph(string path, HttpMethod method, Dictionary<string, string> form)
     {
@@ -107,7 +114,10 @@ public static class FB
         string edge = parts.Length > 1 ? parts[1] : "";
         bool post = method == HttpMethod.POST;
         if (post && (edge == "feed" || edge == "photos"))
+        {
+            lastPost = form;
             return Ok(new { id = node + "_" + (++lastPostId) });
+        }
         if (post && edge == "scores")
         {
             if (form == null || !form.TryGetValue("score", out string s) || !long.TryParse(s, out long score))
