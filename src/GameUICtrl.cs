@@ -44,8 +44,6 @@ public class GameUICtrl : MonoBehaviour
 
     void Continue()
     {
-        if (GameData.Instance.currentContinue >= GameData.Instance.maxContinue)
-            return;
         ShowGameOver(false);
         arcGamePlayTimeMgr.SetEnable("Emy", true);
         arcGamePlayTimeMgr.SetEnable("Player", true);
