@@ -25,7 +25,6 @@ namespace UnityEngine
         public static bool quit;
 
         public static void AddScene(string name, Action build) { scenes.Add(new KeyValuePair<string, Action>(name, build)); }
-        public static IEnumerable<string> SceneNames { get { return scenes.Select(s => s.Key); } }
         public static IEnumerable<GameObject> Objects { get { return objects.Where(o => o.activeInHierarchy).ToList(); } }
         public static int Running(MonoBehaviour owner) { return coroutines.Count(c => c.owner == owner && !c.done); }
 
@@ -57,7 +56,6 @@ namespace UnityEngine
         {
             foreach (var g in objects.Where(o => o.transform.parent == null && !o.keep).ToList()) DestroyNow(g);
             Application.loadedLevelName = scenes[index].Key;
-            Application.loadedLevel = index;
             int first = objects.Count;
             hold++;
             try { scenes[index].Value(); } finally { hold--; }
@@ -387,8 +385,6 @@ namespace UnityEngine
             var m = Engine.Find(GetType(), methodName, false);
             return StartCoroutine((IEnumerator)m.Invoke(this, null));
         }
-
-        public void StopAllCoroutines() { foreach (var c in Engine.coroutines) if (c.owner == this) c.done = true; }
     }
 
     public class Coroutine
@@ -435,9 +431,6 @@ namespace UnityEngine
         }
         public Vector3 localPosition { get { return local; } set { local = value; } }
         public Quaternion localRotation { get { return rot; } set { rot = value; } }
-        public Quaternion rotation { get { return rot; } set { rot = value; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int i) { return children[i]; }
     }
 
     public struct Vector2
@@ -446,11 +439,6 @@ namespace UnityEngine
         public Vector2(float x, float y) { this.x = x; this.y = y; }
         public static Vector2 zero { get { return new Vector2(0, 0); } }
         public static Vector2 one { get { return new Vector2(1, 1); } }
-        public static Vector2 up { get { return new Vector2(0, 1); } }
-        public static Vector2 down { get { return new Vector2(0, -1); } }
-        public static Vector2 left { get { return new Vector2(-1, 0); } }
-        public static Vector2 right { get { return new Vector2(1, 0); } }
-        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
         public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
@@ -466,13 +454,8 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z = 0) { this.x = x; this.y = y; this.z = z; }
-        public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
-        public static Vector3 up { get { return new Vector3(0, 1, 0); } }
-        public static Vector3 left { get { return new Vector3(-1, 0, 0); } }
-        public static Vector3 right { get { return new Vector3(1, 0, 0); } }
         public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
-        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
@@ -487,7 +470,6 @@ namespace UnityEngine
     {
         Vector3 e;
         public static Quaternion identity { get { return new Quaternion(); } }
-        public static Quaternion Euler(float x, float y, float z) { return new Quaternion { eulerAngles = new Vector3(x, y, z) }; }
         public Vector3 eulerAngles
         {
             get { return e; }
@@ -505,7 +487,6 @@ namespace UnityEngine
     {
         public float r, g, b, a;
         public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        public static Color white { get { return new Color(1, 1, 1, 1); } }
         public override string ToString() { return string.Format("RGBA({0:F2}, {1:F2}, {2:F2}, {3:F2})", r, g, b, a); }
     }
 
@@ -540,7 +521,7 @@ namespace UnityEngine
         public static implicit operator bool(RaycastHit2D h) { return h.collider != null; }
     }
 
-    public struct Touch { public TouchPhase phase; public Vector2 position; public int fingerId; }
+    public struct Touch { public TouchPhase phase; public Vector2 position; }
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public enum KeyCode { None, Backspace, Tab, Return, Escape, Space, UpArrow, DownArrow, RightArrow, LeftArrow }
     public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
@@ -559,8 +540,6 @@ namespace UnityEngine
     {
         public static float Abs(float f) { return Math.Abs(f); }
         public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
-        public static float Min(float a, float b) { return Math.Min(a, b); }
-        public static float Max(float a, float b) { return Math.Max(a, b); }
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp(t, 0f, 1f); }
     }
@@ -579,7 +558,6 @@ namespace UnityEngine
         public static readonly List<string> lines = new List<string>();
         public static int errors;
         public static void Log(object message) { lines.Add(message == null ? "Null" : message.ToString()); }
-        public static void LogWarning(object message) { lines.Add("Warning: " + message); }
         public static void LogError(object message) { errors++; lines.Add("Error: " + message); }
     }
 
@@ -587,7 +565,6 @@ namespace UnityEngine
     {
         static string persistent;
         public static string loadedLevelName { get; internal set; }
-        public static int loadedLevel { get; internal set; }
         public static bool isLoadingLevel { get { return Engine.pendingLoad >= 0; } }
         public static string dataPath { get { return AppContext.BaseDirectory; } }
         public static string persistentDataPath
@@ -631,7 +608,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode k) { return held.Contains(k); }
         public static bool GetKeyDown(KeyCode k) { return down.Contains(k); }
-        public static bool GetKeyUp(KeyCode k) { return up.Contains(k); }
         public static bool GetButtonDown(string button) { return button == "Jump" && down.Contains(KeyCode.Space); }
         public static bool GetButtonUp(string button) { return button == "Jump" && up.Contains(KeyCode.Space); }
         public static int touchCount { get { return touches.Count; } }
@@ -888,7 +864,6 @@ namespace UnityEngine
         public void Play(string stateName) { Play(stateName, -1, 0f); }
         public void Play(string stateName, int layer, float normalizedTime) { state = stateName; stateTime = 0; fired.Clear(); }
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
 
         public void Update(float deltaTime)
         {
