@@ -14,14 +14,12 @@ public class CharachterController2D : MonoBehaviour
     {
         public bool IsCollidingBelow;
         public bool IsCollidingAbove;
-        public bool IsCollidingLeft;
-        public bool IsCollidingRight;
 
         public bool IsGroinded { get { return IsCollidingBelow; } }
 
         public void Reset()
         {
-            IsCollidingBelow = IsCollidingAbove = IsCollidingLeft = IsCollidingRight = false;
+            IsCollidingBelow = IsCollidingAbove = false;
         }
     }
 
@@ -34,7 +32,6 @@ public class CharachterController2D : MonoBehaviour
         public float JumpMagnitude = 12f;
         public float Gravity = -25f;
         public float HoldGravityScale = 0.5f;
-        public Vector2 MaxVelocity = new Vector2(float.MaxValue, float.MaxValue);
     }
 
     public ControllerParameters Parameters = new ControllerParameters();
@@ -97,8 +94,6 @@ public class CharachterController2D : MonoBehaviour
         if (Parameters.Holdjump && _velocity.y > 0)
             gravity *= Parameters.HoldGravityScale;
         _velocity.y += gravity * deltaTime;
-        _velocity.x = Mathf.Clamp(_velocity.x, -Parameters.MaxVelocity.x, Parameters.MaxVelocity.x);
-        _velocity.y = Mathf.Clamp(_velocity.y, -Parameters.MaxVelocity.y, Parameters.MaxVelocity.y);
 
         _state.Reset();
         StandingOn = null;
@@ -117,11 +112,7 @@ public class CharachterController2D : MonoBehaviour
             float dir = Mathf.Sign(dx);
             dx = Cast(new Vector2(center.x + dir * half.x, center.y - half.y), new Vector2(0, 2 * half.y), new Vector2(dir, 0), dx, out hitObj);
             if (hitObj != null)
-            {
                 _velocity.x = 0;
-                _state.IsCollidingRight = dir > 0;
-                _state.IsCollidingLeft = dir < 0;
-            }
         }
 
         float dy = _velocity.y * deltaTime;
