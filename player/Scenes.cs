@@ -141,6 +141,7 @@ public static class Scenes
         Obj("PlayerSprite", 0, 0, g.transform).AddComponent<tk2dSpriteAnimator>();
         var shield = Obj("Shield", 0, 0, g.transform).AddComponent<GameShield>();
         shield.shieldimg = Obj("ShieldImage", 0, 0.45f, shield.transform);
+        shield.shieldimg.AddComponent<GameShieldImg>().shield = shield;
         shield.shieldsprite = Sprite("ShieldSprite", shield.shieldimg.transform);
         shield.shieldsprite2 = Sprite("ShieldSprite2", shield.shieldimg.transform);
         player.keadkillObj = Obj("HeadKill", 0, 1f, g.transform).AddComponent<tk2dSprite>().gameObject;

@@ -38,7 +38,7 @@ public class GameShield : MonoBehaviour {
         ShowShield(enable);
     }
 
-    private void CheckLife()
+    public void CheckLife()
     {
         if (Life <= 0)
         {

@@ -74,8 +74,9 @@ public class Swaner : MonoBehaviour {
 
 	bool CheckSwanBydist()
 	{
-		// With no previous enemy to measure from, a spawn happens at once.
-		if (LastEmy == null) {
+		// With no previous enemy to measure from (none yet, or it went back to the pool), a spawn
+		// happens at once.
+		if (LastEmy == null || !LastEmy.activeSelf) {
 			RandDist ();
 			return true;
 

@@ -127,6 +127,33 @@ public class GameRunTests : SceneTest
     }
 
     [Fact]
+    public void ARunFromTheTitleStartsAtNoKillsWithItsContinue()
+    {
+        Data.killcount = 5;
+        Emy(0);
+        Run("wait 40", "tap Continue", "wait 70");
+        Emy(0);
+        Run("wait 40", "tap Title", "wait 2", "tap Play", "wait 2");
+        Assert.Equal(0, Data.killcount);
+        Emy(0);
+        Run("wait 40");
+        Assert.True(Shown("Continue"));
+    }
+
+    [Fact]
+    public void EnemiesKeepComingAfterAKillNearTheSpawner()
+    {
+        // The next spawn waits until the last enemy is 8 from the spawner; this one dies nearer.
+        Data.gameSwaner.swantiggerMinDist = Data.gameSwaner.swantiggerMaxDist = 8;
+        Data.gameSwaner.closeRate = -1;
+        GamePool<GamePuPool>.Instance.DisableAll();
+        Data.gameSwaner.EnableSwan(true);
+        Run("hold RightArrow", "wait 40", "release RightArrow", "key Space", "wait 60");
+        Assert.Equal(1, Data.killcount);
+        Assert.NotEmpty(Emys);
+    }
+
+    [Fact]
     public void EscapeStopsTheRunAndNoBringsItBack()
     {
         Run("wait 30", "key Escape");
@@ -175,6 +202,7 @@ public class GameRunTests : SceneTest
                 Assert.False(bat.activeSelf);
                 Assert.Equal(i, Data.killcount);
                 Assert.Equal(lv > 1 && i >= lv - 1, shield.shieldsprite.color.g < 1);
+                Assert.Equal(i < lv, Shown("ShieldImage"));
             }
             Assert.DoesNotContain("clip dead", Screen());
             P.Hurt(Emy(5));
