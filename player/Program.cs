@@ -60,6 +60,7 @@ public static class Host
             case "tap":
                 var target = Engine.Objects.FirstOrDefault(o => o.name == arg && (o.GetComponent<tk2dButton>() || o.GetComponent<tk2dUIToggleButton>()));
                 if (target == null) { output.WriteLine("no button " + arg); return; }
+                if (Covered(target)) { output.WriteLine("covered " + arg); return; }
                 if (target.GetComponent<tk2dButton>()) target.GetComponent<tk2dButton>().SendTap();
                 else target.GetComponent<tk2dUIToggleButton>().SendTap();
                 break;
@@ -76,6 +77,13 @@ public static class Host
         Frames(1);
     }
 
+    /// <summary>On the phone a shop bar's lock sprite lies over the bar, so its buttons can't be pressed while it is shown.</summary>
+    static bool Covered(GameObject g)
+    {
+        var bar = g.transform.parent != null ? g.transform.parent.GetComponent<GameBuyItemBar>() : null;
+        return bar && bar.Lock.activeSelf;
+    }
+
     /// <summary>What a player would see, and what was logged and played since the last screen.</summary>
     public static void Screen(TextWriter o)
     {
@@ -89,6 +97,8 @@ public static class Host
             var player = g.GetComponent<GamePlayer>();
             if (player) o.WriteLine(g.name + ": " + g.transform.position + " clip " + g.GetComponentInChildren<tk2dSpriteAnimator>().CurrentClipName);
         }
+        var settings = objects.Select(g => g.GetComponent<GameSoundSetting>()).FirstOrDefault(c => c);
+        if (settings) o.WriteLine("settings: " + (settings.settingainm.state == "" ? "none" : settings.settingainm.state));
         if (Camera.main) o.WriteLine("camera: " + Camera.main.transform.position + " viewport " + Camera.main.rect);
         var enemies = objects.Where(g => g.tag == "Emy").Select(g => g.name + " " + g.transform.position).ToList();
         o.WriteLine("enemies: " + (enemies.Count == 0 ? "none" : string.Join(", ", enemies)));
@@ -100,8 +110,8 @@ public static class Host
             if (!string.IsNullOrEmpty(text)) o.WriteLine("text " + g.name + ": " + text.Replace("\n", " / "));
             if (g.GetComponent<tk2dSprite>()) o.WriteLine("sprite " + g.name + ": " + g.GetComponent<tk2dSprite>().color);
         }
-        var buttons = objects.Where(g => g.GetComponent<tk2dButton>() && g.GetComponent<tk2dButton>().enabled).Select(g => g.name)
-            .Concat(objects.Where(g => g.GetComponent<tk2dUIToggleButton>()).Select(g => g.name + (g.GetComponent<tk2dUIToggleButton>().IsOn ? "(on)" : "(off)")));
+        var buttons = objects.Where(g => g.GetComponent<tk2dButton>() && g.GetComponent<tk2dButton>().enabled && !Covered(g)).Select(g => g.name)
+            .Concat(objects.Where(g => g.GetComponent<tk2dUIToggleButton>() && !Covered(g)).Select(g => g.name + (g.GetComponent<tk2dUIToggleButton>().IsOn ? "(on)" : "(off)")));
         o.WriteLine("buttons: " + string.Join(" ", buttons));
         if (GUI.drawn.Count > 0) o.WriteLine("gui: " + string.Join(" ", GUI.drawn));
         o.WriteLine("sounds: " + string.Join(" ", AudioSource.played.Skip(soundsShown)));

@@ -1,5 +1,5 @@
 // Stand-in for the Facebook SDK (FB, FBResult, Facebook.MiniJSON): a local user and an in-memory
-// graph that answers like the graph server, synchronously.
+// graph that answers like the graph server, synchronously; with no network, login and graph calls fail.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
@@ -80,6 +80,7 @@ public static class FB
 
     public static void Login(string scope = "", FacebookDelegate callback = null)
     {
+        if (Offline) { Debug.Log("FB login failed: no network"); callback?.Invoke(Fail("network unreachable")); return; }
         IsLoggedIn = IsLoggedIn || !declineLogin;
         Debug.Log(IsLoggedIn ? "FB login " + UserId : "FB login cancelled");
         callback?.Invoke(new FBResult(IsLoggedIn ? "{\"is_logged_in\":true,\"user_id\":\"" + UserId + "\"}"
@@ -88,11 +89,14 @@ public static class FB
 
     public static void Logout() => IsLoggedIn = false;
 
+    // The SDK needs the network for every call.
+    static bool Offline => Application.internetReachability == NetworkReachability.NotReachable;
+
     public static void API(string query, HttpMethod method, FacebookDelegate callback = null, Dictionary<string, string> formData = null)
     {
         string path = (query ?? "").Split('?')[0].Trim('/');
         Debug.Log("FB " + method + " " + path);
-        FBResult result = graphError != null ? Fail(graphError) : !IsLoggedIn ? Fail("not logged in") : Graph(path, method, formData);
+        FBResult result = Offline ? Fail("network unreachable") : graphError != null ? Fail(graphError) : !IsLoggedIn ? Fail("not logged in") : Graph(path, method, formData);
         callback?.Invoke(result);
     }
 

@@ -196,6 +196,11 @@ namespace UnityEngine
                 var x = e.InnerException;
                 Debug.LogError(x.GetType().Name + ": " + x.Message + " " + (x.StackTrace ?? "").Split('\n')[0].Trim());
             }
+            catch (ArgumentException e)
+            {
+                // The engine logs a message whose argument does not fit the method, and goes on.
+                Debug.LogError("Failed to call " + name + " of " + c.GetType().Name + ": " + e.Message);
+            }
             return true;
         }
     }

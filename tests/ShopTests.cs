@@ -6,7 +6,8 @@ using Xunit;
 
 public class ShopTests : SceneTest
 {
-    static void Shop(int coins = 1, int kills = 0)
+    // Coins and best kills from the backdoor (100 and 10 a press); 50 kills lift every bar's lock.
+    static void Shop(int coins = 1, int kills = 5)
     {
         Run("tap Title", "wait 1", "tap BackDoorButton", "wait 1");
         for (int i = 0; i < coins; i++) Run("gui GetCoin");
@@ -34,6 +35,9 @@ public class ShopTests : SceneTest
         Assert.Equal("50", T("headkill.unlockkills"));
         Assert.False(On("shield.lock"));
         Assert.True(On("finalline.lock"));
+        Assert.Contains("covered finalline.coin", Run("tap finalline.coin"));
+        Assert.Equal("*0", T("finalline.count"));
+        Assert.DoesNotContain("finalline.", Screen().Split('\n').First(l => l.StartsWith("buttons:")));
         Data.AddCoin(5);
         Run("wait 1");
         Assert.Equal("105", T("CoinsText"));

@@ -51,6 +51,13 @@ public class SocialDebugTests : SceneTest
         Assert.Contains("dialog: Share failed.", Screen());
         Assert.False(shot);
         Assert.Equal(coins, Coins);
+        Run("tap DialogYes", "net off");
+        FB.graphError = null;
+        Run("send GameFB TryPostScreen 45", "wait 1");
+        Assert.Contains("dialog: Share failed.", Screen());
+        Assert.Equal(coins, Coins);
+        Run("tap DialogYes", "net on", "send GameFB TryPostScreen 45", "wait 1");
+        Assert.Equal(coins + 2, Coins);
     }
 
     [Fact]
