@@ -494,7 +494,7 @@ public class GameData : MonoBehaviour
         k++;
         gameSaveData.items[k].ID = k;
         gameSaveData.items[k].sku = "killall";
-        gameSaveData.items[k].DispleyName = "Giants";
+        gameSaveData.items[k].DispleyName = "Kill All";
         gameSaveData.items[k].count = 0;
         gameSaveData.items[k].buy = false;
         gameSaveData.items[k].lv = 1;

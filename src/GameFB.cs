@@ -287,6 +287,7 @@ public class GameFB : MonoBehaviour {
         tex.ReadPixels(new Rect(0, 0, width, height), 0, 0);
         tex.Apply();
         byte[] screenshot = tex.EncodeToPNG();
+        Destroy(tex);
 
         var wwwForm = new WWWForm();
         wwwForm.AddBinaryData("image", screenshot, "InteractiveConsole.png");
@@ -307,7 +308,7 @@ public class GameFB : MonoBehaviour {
         if (FB.IsLoggedIn && response.Text != null)
         {
             var dict = Json.Deserialize(response.Text) as Dictionary<string, object>;
-            if (dict.ContainsKey("error"))
+            if (dict == null || dict.ContainsKey("error"))
             {
                 GameYesNoDialog.Instance.ShowOnlyYesDialog(GameTextData.Instance.GetText("screenshotfail"), null);
             }

@@ -236,10 +236,6 @@ public class GamePlayer : MonoBehaviour
         else
             _normalizedHorizontalSpeed = 0;
 
-        // The push and release flags are one-frame edges and are cleared on every call.
-        pushjump = false;
-        releasejump = false;
-
         if (Input.touchCount > 0 && CanHandleInput)
         {
             // Only the first touch counts, and only when its ray hits the jump collider.
@@ -302,6 +298,11 @@ public class GamePlayer : MonoBehaviour
 		// Releasing affects the jump only while airborne and only when CanReleaseJump is set.
 		if(!_controller.State.IsGroinded && releasejump && CanReleaseJump)
 			_controller.ReleaseJump();
+
+        // The push and release flags are one-frame edges: cleared once this call has used them, so
+        // a JumpBegin or JumpEnd messaged between frames takes effect in the next call.
+        pushjump = false;
+        releasejump = false;
 	}
 	
 	private bool IsFacingRight()

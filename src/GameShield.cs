@@ -31,9 +31,11 @@ public class GameShield : MonoBehaviour {
 
     public void ShieldEnable(bool enable)
     {
-        // Life is reloaded on every enable. A level of 3 absorbs three hits: 3→2, then 2→1 with
-        // the red tint, then 1→0 broken.
+        // Life and the white tint are reloaded on every enable. A level of 3 absorbs three hits:
+        // 3→2, then 2→1 with the red tint, then 1→0 broken.
         Life = GameData.Instance.GetItemData("shield").lv;
+        shieldsprite.color = new Color(1f, 1f, 1f, 1f);
+        shieldsprite2.color = new Color(1f, 1f, 1f, 1f);
         shieldEnable = enable;
         ShowShield(enable);
     }

@@ -45,7 +45,7 @@ public class autoresizecamera : MonoBehaviour
 		
 		if (finalRatio < 1) {
 			
-			Rect r = camera.rect;
+			Rect r = cam.rect;
 			r.width = 1f;
 			r.height = finalRatio;
 			r.x = 0f;

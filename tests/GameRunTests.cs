@@ -58,6 +58,22 @@ public class GameRunTests : SceneTest
     }
 
     [Fact]
+    public void JumpBeginAndJumpEndMessagedBetweenFramesJumpAndCutTheJump()
+    {
+        Data.gameSwaner.EnableSwan(false);
+        GamePool<GamePuPool>.Instance.DisableAll();
+        var y = new float[2];
+        for (int i = 0; i < 2; i++)
+        {
+            P.CanReleaseJump = i == 1;
+            Run("wait 60", "send Player JumpBegin", "wait 2", "send Player JumpEnd", "wait 7");
+            y[i] = P.transform.position.y;
+        }
+        Assert.True(y[0] > 1);
+        Assert.True(y[1] < y[0] - 0.2f);
+    }
+
+    [Fact]
     public void AnEnemyRunningIntoThePlayerKillsIt()
     {
         Emy(0);
