@@ -91,14 +91,12 @@ public class GameFB : MonoBehaviour {
 
     void AutoPost()
     {
-        Dictionary<string, string> score;
         Dictionary<string, string> avariables = new Dictionary<string, string>();
         avariables.Add("message", "My Score :" + postScore.ToString());
         avariables.Add("link", gameurl);
-        score = avariables;
 
 
-        FB.API("/me/feed", HttpMethod.POST, API_ME_FEED_Callback, score);
+        FB.API("/me/feed", HttpMethod.POST, API_ME_FEED_Callback, avariables);
     }
 
     /// <summary>
@@ -314,8 +312,7 @@ public class GameFB : MonoBehaviour {
             }
             else if (response.Error == null)
             {
-                int c = GameUtility.KillGetCoin(postScore);
-                GameData.Instance.AddCoin(c);
+                GameData.Instance.AddCoin(GameUtility.KillGetCoin(postScore));
                 GameSoundMgr.Instance.PlayFX(CoinAudioClip);
                 success = true;
             }
@@ -362,8 +359,7 @@ public class GameFB : MonoBehaviour {
             if (scoresArray.Count > 0)
             {
                 Dictionary<string, object> userEntry = scoresArray[0] as Dictionary<string, object>;
-                object s = userEntry["score"];
-                int.TryParse(s.ToString(), out myHeightScore);
+                int.TryParse(userEntry["score"].ToString(), out myHeightScore);
             }
         }
     }

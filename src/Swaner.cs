@@ -187,8 +187,7 @@ public class Swaner : MonoBehaviour {
 			// Top edge of the previous enemy's collider.
 			gamePos.y = gamePos.y + bcEmy.center.y + bcEmy.size.y/2f;
 
-			Vector3 tmpPos = new Vector3(obj.transform.position.x, gamePos.y, obj.transform.position.z);
-			obj.transform.position = tmpPos;
+			obj.transform.position = new Vector3(obj.transform.position.x, gamePos.y, obj.transform.position.z);
 		}
 
 		if(obj != null)
