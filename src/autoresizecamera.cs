@@ -39,7 +39,7 @@ public class autoresizecamera : MonoBehaviour
 		
 		// A 4:3 screen (1.333) against 16:9 (1.778) gives 0.75: full width, height 0.75, y 0.125.
 		float refRatio = width / height;
-		float secRatio = (float)Screen.width / (float)Screen.height;
+		float secRatio = (float)Screen.width / Screen.height;
 		float finalRatio = secRatio / refRatio;
 		Camera cam = GetComponent<Camera> ();
 		
