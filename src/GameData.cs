@@ -629,8 +629,8 @@ public class GameData : MonoBehaviour
     /// </summary>
     public void CheckOwnedItems(Inventory inventory)
     {
-        Purchase gasPurchase = inventory.GetPurchase("goldkey");
-        if (gasPurchase != null )
+        Purchase goldkeyPurchase = inventory.GetPurchase("goldkey");
+        if (goldkeyPurchase != null )
         {
             int len = gameSaveData.items.Length;
             for (int i = 0; i < len; ++i)
